@@ -203,6 +203,7 @@ namespace MultiMonitorMouse
 			t.Abort();
 			if( disposing )
 			{
+				notifyIcon1.Dispose();
 				if (components != null) 
 				{
 					components.Dispose();
@@ -1093,6 +1094,9 @@ namespace MultiMonitorMouse
 
 		private void notifyIconClicked(object sender, System.EventArgs e)
 		{
+			if (this.IsDisposed) {
+				return;
+			}
 			if (this.Visible == true) {
 				this.Visible = false;
 			} else {
