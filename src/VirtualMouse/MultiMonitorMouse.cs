@@ -1090,6 +1090,7 @@ namespace MultiMonitorMouse
 		private void checkBoxWinStartup_CheckedChanged(object sender, System.EventArgs e)
 		{
 			SetStartupMode(this.checkBoxWinStartup.Checked);
+			SaveSettings();
 		}
 
 		private void notifyIconClicked(object sender, System.EventArgs e)
