@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -40,14 +41,24 @@ namespace MultiMonitorMouseTests
 	{
 	}
 
+	// Each test begins as the program starts: default settings (Options > Reset Settings after
+	// each test) and the window hidden in the tray.
 	[Collection("program")]
-	public abstract class ProgramTest
+	public abstract class ProgramTest : IDisposable
 	{
 		protected readonly Form form;
 
 		protected ProgramTest(ProgramFixture program)
 		{
 			form = program.Form;
+		}
+
+		public void Dispose()
+		{
+			Click("Options", "Reset Settings");
+			if (form.Visible) {
+				Click("Options", "Hide to System Tray");
+			}
 		}
 
 		protected T Find<T>(string name) where T : Control
@@ -60,6 +71,52 @@ namespace MultiMonitorMouseTests
 			form.Invoke(action);
 		}
 
+		protected void Click(string menu, string item)
+		{
+			foreach (MenuItem top in form.Menu.MenuItems) {
+				foreach (MenuItem sub in top.MenuItems) {
+					if (top.Text == menu && sub.Text == item) {
+						OnForm(sub.PerformClick);
+					}
+				}
+			}
+		}
+
+		// Clicks far enough apart not to make a double click.
+		protected static void ClickTrayIcon()
+		{
+			Thread.Sleep(SystemInformation.DoubleClickTime + 100);
+			Xdotool("mousemove 12 588 click 1");
+		}
+
+		// The window's buttons are pressed while it is shown. Once the window has been minimized,
+		// Mono shows it on the next click on the tray icon without marking it visible; a second
+		// click marks it.
+		protected void Press(string button)
+		{
+			for (int click = 0; click < 4 && !form.Visible; click++) {
+				ClickTrayIcon();
+				Thread.Sleep(500);
+			}
+			OnForm(Find<Button>(button).PerformClick);
+		}
+
+		// What the program does when it starts: read M3settings.txt and the Run key.
+		protected void ReadSettings()
+		{
+			OnForm(() => form.GetType().GetMethod("ReadSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
+		}
+
+		protected static string Settings
+		{
+			get { return File.ReadAllText("M3settings.txt"); }
+		}
+
+		protected string Status
+		{
+			get { return Find<StatusBar>("statusBar").Text; }
+		}
+
 		protected static void Xdotool(string arguments)
 		{
 			using (Process xdotool = Process.Start("xdotool", arguments)) {
@@ -67,26 +124,27 @@ namespace MultiMonitorMouseTests
 			}
 		}
 
-		public static void Eventually(Func<bool> condition)
+		public static void Eventually(Func<bool> condition, [CallerLineNumber] int line = 0)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!condition()) {
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out waiting at line " + line);
 				Thread.Sleep(20);
 			}
 		}
 
-		// Moves the pointer and waits until the program sees it on that screen.
-		protected void PointerTo(int x, int y)
+		// Moves the pointer and waits until the program shows it there: X, Y and the screen.
+		protected void PointerTo(int x, int y, [CallerLineNumber] int line = 0)
 		{
 			Xdotool("mousemove " + x + " " + y);
 			string screen = x < 800 ? "1" : "2";
-			Eventually(() => Find<Label>("labelPointerOnScreen").Text == screen);
+			Eventually(() => Find<Label>("labelXPos").Text == x.ToString() && Find<Label>("labelYPos").Text == y.ToString()
+				&& Find<Label>("labelPointerOnScreen").Text == screen, line);
 		}
 
-		protected static void PointerLandsAt(int x, int y)
+		protected static void PointerLandsAt(int x, int y, [CallerLineNumber] int line = 0)
 		{
-			Eventually(() => Cursor.Position == new Point(x, y));
+			Eventually(() => Cursor.Position == new Point(x, y), line);
 		}
 
 		// Input that the program must not act on: the pointer stays where it is.
