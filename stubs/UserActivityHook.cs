@@ -47,7 +47,6 @@ namespace UserActivityHookLibrary
 	internal class Recorder
 	{
 		private const byte KeyPress = 2;
-		private const byte KeyRelease = 3;
 		private const byte ButtonPress = 4;
 		private static readonly MouseButtons[] buttons = { MouseButtons.None, MouseButtons.Left, MouseButtons.Middle, MouseButtons.Right,
 			MouseButtons.None, MouseButtons.None, MouseButtons.None, MouseButtons.None, MouseButtons.XButton1, MouseButtons.XButton2 };
