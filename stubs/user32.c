@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Windows host's user32.dll, built as libuser32.so: only
  * SystemParametersInfo, for the mouse sonar setting, which it keeps and gives back,
- * saying on stderr when it is set.
+ * saying on stderr when it is set. As on Windows, SPI_SETMOUSESONAR takes the new
+ * value in pvParam itself, SPI_GETMOUSESONAR a pointer to the variable it fills.
  */
 #include <stdio.h>
 
@@ -10,14 +11,14 @@
 
 static int mouseSonar = 0;
 
-int SystemParametersInfo(unsigned int uiAction, unsigned int uiParam, int *pvParam, unsigned int fWinIni)
+int SystemParametersInfo(unsigned int uiAction, unsigned int uiParam, void *pvParam, unsigned int fWinIni)
 {
 	switch (uiAction) {
 		case SPI_GETMOUSESONAR:
-			*pvParam = mouseSonar;
+			*(int *)pvParam = mouseSonar;
 			return 1;
 		case SPI_SETMOUSESONAR:
-			mouseSonar = *pvParam;
+			mouseSonar = pvParam != NULL;
 			fprintf(stderr, "SystemParametersInfo: mouse sonar set to %d\n", mouseSonar);
 			fflush(stderr);
 			return 1;

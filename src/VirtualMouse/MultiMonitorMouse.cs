@@ -161,6 +161,8 @@ namespace MultiMonitorMouse
 		[DllImport("user32.dll")]
 		private static extern bool SystemParametersInfo(uint uiAction, uint uiParam, ref int pvParam, uint fWinIni);
 		[DllImport("user32.dll")]
+		private static extern bool SystemParametersInfo(uint uiAction, uint uiParam, IntPtr pvParam, uint fWinIni);
+		[DllImport("user32.dll")]
 		private static extern uint SendInput(uint nInputs, ref INPUT pInputs, int cbSize);
 		[System.Runtime.InteropServices.DllImport("winmm.dll")]
 		private static extern bool PlaySound(string lpszName, int hModule, int dwFlags);
@@ -181,7 +183,7 @@ namespace MultiMonitorMouse
 			if (mouseSonarBKPvalue == 0) {
 				statusBar.Text = "MouseSonarValue original == " + mouseSonarBKPvalue;
 				int newMouseSonarValue = 1;
-				SystemParametersInfo(0x100D, 0, ref newMouseSonarValue, 0x02);
+				SystemParametersInfo(0x100D, 0, (IntPtr)newMouseSonarValue, 0x02);
 			}
 
 			CreateMouseKybdHook();
@@ -195,7 +197,7 @@ namespace MultiMonitorMouse
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
-			SystemParametersInfo(0x100D, 0, ref mouseSonarBKPvalue, 0x02);
+			SystemParametersInfo(0x100D, 0, (IntPtr)mouseSonarBKPvalue, 0x02);
 
 			RemoveMouseKybdHook();
 
