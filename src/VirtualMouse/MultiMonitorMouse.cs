@@ -15,8 +15,8 @@ namespace MultiMonitorMouse
 	public class MultiMonitorMouse : System.Windows.Forms.Form
 	{
 		private const string version = "1.1";
-		private const string settingsFile = "M3settings.txt";
-		private const string soundWarpFile = "warp.wav";
+		private static readonly string settingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "M3settings.txt");
+		private static readonly string soundWarpFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "warp.wav");
 		private const int MODE_CENTER = 0;
 		private const int MODE_LOCATION_MEMORY = 1;
 		private const int MODE_FRAME_RELATIVE = 2;

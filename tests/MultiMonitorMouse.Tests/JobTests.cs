@@ -241,7 +241,7 @@ namespace MultiMonitorMouseTests
 		public void J10_SoundPlaysWarpOnEachSwitch()
 		{
 			PointerTo(200, 150);
-			Assert.Contains("PlaySound: warp.wav (found)", StderrWhile(() => {
+			Assert.Contains("PlaySound: " + Path.GetFullPath("warp.wav") + " (found)", StderrWhile(() => {
 				Xdotool("key alt+grave");
 				PointerLandsAt(960, 120);
 			}));
@@ -278,8 +278,12 @@ namespace MultiMonitorMouseTests
 			OnForm(() => startup.Checked = false);
 			Assert.Null(Registry.CurrentUser.OpenSubKey(runKey).GetValue("MultiMonitorMouse"));
 
+			// At login the Run key starts the program in another working directory.
 			Registry.CurrentUser.OpenSubKey(runKey, true).SetValue("MultiMonitorMouse", Application.ExecutablePath);
+			string folder = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(Path.GetTempPath());
 			ReadSettings();
+			Directory.SetCurrentDirectory(folder);
 			Assert.True(startup.Checked);
 			OnForm(() => startup.Checked = false);
 		}
