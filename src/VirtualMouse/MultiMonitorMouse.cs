@@ -188,6 +188,7 @@ namespace MultiMonitorMouse
 
 			CreateMouseKybdHook();
 
+			guiContext = SynchronizationContext.Current;
 			t = new Thread(new ThreadStart(MouseFocusUpdateThread));
 			t.Start();
 		}
@@ -1255,13 +1256,16 @@ namespace MultiMonitorMouse
 		}
 		
 		static bool isActive = true;
+		private SynchronizationContext guiContext;
 		private void MouseFocusUpdateThread() {
 			while(isActive) {
-				labelXPos.Text = Cursor.Position.X.ToString();
-				labelYPos.Text = Cursor.Position.Y.ToString();
-				currentPointerFrame = FindCurrentPointerFrame();
-				labelPointerOnScreen.Text = (currentPointerFrame + 1).ToString();
-				lastPointerLocationOnScreen[currentPointerFrame] = Cursor.Position;
+				guiContext.Send(delegate {
+					labelXPos.Text = Cursor.Position.X.ToString();
+					labelYPos.Text = Cursor.Position.Y.ToString();
+					currentPointerFrame = FindCurrentPointerFrame();
+					labelPointerOnScreen.Text = (currentPointerFrame + 1).ToString();
+					lastPointerLocationOnScreen[currentPointerFrame] = Cursor.Position;
+				}, null);
 				Thread.Sleep(30);
 			}
 		}

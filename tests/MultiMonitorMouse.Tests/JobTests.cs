@@ -50,7 +50,8 @@ namespace MultiMonitorMouseTests
 			Eventually(() => !form.Visible);
 		}
 
-		// PointerTo waits until X, Y and On Screen show the pointer where it was moved.
+		// PointerTo waits until X, Y and On Screen show the pointer where it was moved. The fixture
+		// turns on the cross-thread check: the labels must be set on the window's own thread.
 		[Fact]
 		public void J2_PointerInformationFollowsThePointer()
 		{

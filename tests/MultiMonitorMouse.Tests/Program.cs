@@ -21,6 +21,8 @@ namespace MultiMonitorMouseTests
 		{
 			Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(MultiMonitorMouse.MultiMonitorMouse).Assembly.Location));
 			File.Delete("M3settings.txt");
+			// As under the debugger on Windows: a control used on a thread other than its own throws.
+			Control.CheckForIllegalCrossThreadCalls = true;
 			Thread main = new Thread(delegate() {
 				typeof(MultiMonitorMouse.MultiMonitorMouse).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 			});
