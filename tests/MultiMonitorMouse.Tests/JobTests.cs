@@ -57,6 +57,7 @@ namespace MultiMonitorMouseTests
 		{
 			PointerTo(900, 100);
 			PointerTo(300, 200);
+			PointerTo(800, 100);
 		}
 
 		[Fact]
