@@ -819,7 +819,7 @@ namespace MultiMonitorMouse
 			int whichFrame = 0;
 			int counter = 0;
 			foreach (Rectangle frame in this.frames) {
-				if (Cursor.Position.X >= frame.X && Cursor.Position.X < (frame.X + frame.Width) && Cursor.Position.Y >= frame.Y && Cursor.Position.Y < (frame.Y + frame.Height)) {
+				if (frame.Contains(Cursor.Position)) {
 					whichFrame = counter;
 					break;
 				}
