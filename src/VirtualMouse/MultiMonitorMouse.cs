@@ -82,7 +82,7 @@ namespace MultiMonitorMouse
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.CheckBox checkBoxWinStartup;
 		private System.Windows.Forms.Label labelMiddleButton;
-		private System.Windows.Forms.ComboBox comboBoxMiddleButoon;
+		private System.Windows.Forms.ComboBox comboBoxMiddleButton;
 		private System.Windows.Forms.Button button1;
 
 		private bool soundWarp = true;
@@ -257,7 +257,7 @@ namespace MultiMonitorMouse
 			this.pictureBox2 = new System.Windows.Forms.PictureBox();
 			this.panel1or2Buttons = new System.Windows.Forms.Panel();
 			this.labelMiddleButton = new System.Windows.Forms.Label();
-			this.comboBoxMiddleButoon = new System.Windows.Forms.ComboBox();
+			this.comboBoxMiddleButton = new System.Windows.Forms.ComboBox();
 			this.labelXB1 = new System.Windows.Forms.Label();
 			this.labelXB2 = new System.Windows.Forms.Label();
 			this.comboBoxXB2 = new System.Windows.Forms.ComboBox();
@@ -494,7 +494,7 @@ namespace MultiMonitorMouse
 			// 
 			this.panel1or2Buttons.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.panel1or2Buttons.Controls.Add(this.labelMiddleButton);
-			this.panel1or2Buttons.Controls.Add(this.comboBoxMiddleButoon);
+			this.panel1or2Buttons.Controls.Add(this.comboBoxMiddleButton);
 			this.panel1or2Buttons.Controls.Add(this.labelXB1);
 			this.panel1or2Buttons.Controls.Add(this.labelXB2);
 			this.panel1or2Buttons.Controls.Add(this.comboBoxXB2);
@@ -513,18 +513,18 @@ namespace MultiMonitorMouse
 			this.labelMiddleButton.TabIndex = 17;
 			this.labelMiddleButton.Text = "Middle Button";
 			// 
-			// comboBoxMiddleButoon
+			// comboBoxMiddleButton
 			// 
-			this.comboBoxMiddleButoon.Items.AddRange(new object[] {
+			this.comboBoxMiddleButton.Items.AddRange(new object[] {
             "Forward",
             "Reverse",
             "Disabled"});
-			this.comboBoxMiddleButoon.Location = new System.Drawing.Point(8, 40);
-			this.comboBoxMiddleButoon.Name = "comboBoxMiddleButoon";
-			this.comboBoxMiddleButoon.Size = new System.Drawing.Size(121, 21);
-			this.comboBoxMiddleButoon.TabIndex = 16;
-			this.comboBoxMiddleButoon.Text = "Disabled";
-			this.comboBoxMiddleButoon.SelectedIndexChanged += new System.EventHandler(this.comboBoxMiddleButoon_SelectedIndexChanged);
+			this.comboBoxMiddleButton.Location = new System.Drawing.Point(8, 40);
+			this.comboBoxMiddleButton.Name = "comboBoxMiddleButton";
+			this.comboBoxMiddleButton.Size = new System.Drawing.Size(121, 21);
+			this.comboBoxMiddleButton.TabIndex = 16;
+			this.comboBoxMiddleButton.Text = "Disabled";
+			this.comboBoxMiddleButton.SelectedIndexChanged += new System.EventHandler(this.comboBoxMiddleButton_SelectedIndexChanged);
 			// 
 			// labelXB1
 			// 
@@ -1023,9 +1023,9 @@ namespace MultiMonitorMouse
 			SaveSettings();
 		}
 
-		private void comboBoxMiddleButoon_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void comboBoxMiddleButton_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (this.comboBoxMiddleButoon.SelectedIndex) {
+			switch (this.comboBoxMiddleButton.SelectedIndex) {
 				case XB_INDEX_FORWARD:
 					middleButtonBehavior = XB_INDEX_FORWARD;
 					break;
@@ -1425,8 +1425,8 @@ namespace MultiMonitorMouse
 			this.comboBoxXB1.Update();
 			this.comboBoxXB2.SelectedIndex = xButton2Behavior;
 			this.comboBoxXB2.Update();
-			this.comboBoxMiddleButoon.SelectedIndex = middleButtonBehavior;
-			this.comboBoxMiddleButoon.Update();
+			this.comboBoxMiddleButton.SelectedIndex = middleButtonBehavior;
+			this.comboBoxMiddleButton.Update();
 			this.comboBoxMode.SelectedIndex = currentMode;
 			this.comboBoxMode.Update();
 			this.checkBoxAllowKeyboardControl.Checked = allowKybdControl;

@@ -112,7 +112,7 @@ namespace MultiMonitorMouseTests
 			Eventually(() => Status == "Reverse");
 			PointerStaysAfter("click 2");
 
-			ComboBox middle = Find<ComboBox>("comboBoxMiddleButoon");
+			ComboBox middle = Find<ComboBox>("comboBoxMiddleButton");
 			OnForm(() => middle.SelectedIndex = 0);
 			Xdotool("click 2");
 			PointerLandsAt(960, 120);
@@ -182,7 +182,7 @@ namespace MultiMonitorMouseTests
 			ReadSettings();
 			Assert.Equal(0, Find<ComboBox>("comboBoxMode").SelectedIndex);
 			Assert.False(Find<CheckBox>("checkBoxAllowKeyboardControl").Checked);
-			Assert.Equal(1, Find<ComboBox>("comboBoxMiddleButoon").SelectedIndex);
+			Assert.Equal(1, Find<ComboBox>("comboBoxMiddleButton").SelectedIndex);
 			Assert.Equal("2, 1", Find<TextBox>("textBoxScreenOrder").Text);
 			PointerTo(200, 150);
 			PointerStaysAfter("key alt+grave");
@@ -207,7 +207,7 @@ namespace MultiMonitorMouseTests
 			Assert.Equal(2, Find<ComboBox>("comboBoxMode").SelectedIndex);
 			Assert.Equal(0, Find<ComboBox>("comboBoxXB1").SelectedIndex);
 			Assert.Equal(1, Find<ComboBox>("comboBoxXB2").SelectedIndex);
-			Assert.Equal(2, Find<ComboBox>("comboBoxMiddleButoon").SelectedIndex);
+			Assert.Equal(2, Find<ComboBox>("comboBoxMiddleButton").SelectedIndex);
 			Assert.Equal("1, 2", Find<TextBox>("textBoxScreenOrder").Text);
 		}
 
