@@ -755,7 +755,7 @@ namespace MultiMonitorMouse
 			this.Text = "Multi Monitor Mouse";
 			this.TopMost = true;
 			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
-			this.Resize += new System.EventHandler(this.Form1_Resize);
+			this.Resize += new System.EventHandler(this.MultiMonitorMouse_Resize);
 			this.groupBoxMousePosition.ResumeLayout(false);
 			this.groupBoxFocusModes.ResumeLayout(false);
 			this.panel1.ResumeLayout(false);
@@ -1113,7 +1113,7 @@ namespace MultiMonitorMouse
 			}
 		}
 
-		private void Form1_Resize(object sender, System.EventArgs e)
+		private void MultiMonitorMouse_Resize(object sender, System.EventArgs e)
 		{
 			if (FormWindowState.Minimized == WindowState)
 			{
