@@ -969,13 +969,13 @@ namespace MultiMonitorMouse
 		private void comboBoxMode_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			switch (this.comboBoxMode.SelectedIndex) {
-				case 0:
+				case MODE_CENTER:
 					currentMode = MODE_CENTER;
 					break;
-				case 1:
+				case MODE_LOCATION_MEMORY:
 					currentMode = MODE_LOCATION_MEMORY;
 					break;
-				case 2:
+				case MODE_FRAME_RELATIVE:
 					currentMode = MODE_FRAME_RELATIVE;
 					break;
 				default:
