@@ -801,13 +801,13 @@ namespace MultiMonitorMouse
 				listBox1.Items.Add("Bounds: " + screens[i].Bounds);
 				listBox1.Items.Add("Working Area: " + screens[i].WorkingArea);
 				listBox1.Items.Add("Primary Screen: " + screens[i].Primary);
-				listBox1.Items.Add("Center of Screen: " + (Point)centerOfFrame[i]);
+				listBox1.Items.Add("Center of Screen: " + centerOfFrame[i]);
 				listBox1.Items.Add("-<>-");
 
 				if (i == 0) {
 					defaultOrder = "1";
 				} else {
-					defaultOrder += ", " + (int)(i+1);
+					defaultOrder += ", " + (i+1);
 				}
 				
 				screenOrder[i] = i;
@@ -847,8 +847,8 @@ namespace MultiMonitorMouse
 							Cursor.Position = (Point)lastPointerLocationOnScreen[frameNumber];
 							break;
 						case MODE_FRAME_RELATIVE:
-							screenRelativeCursorPositionX = (int)((float)(Cursor.Position.X-frames[currentPointerFrame].X) / (float)(frames[currentPointerFrame].Width) * frames[frameNumber].Width );
-							screenRelativeCursorPositionY = (int)((float)(Cursor.Position.Y-frames[currentPointerFrame].Y) / (float)(frames[currentPointerFrame].Height) * frames[frameNumber].Height );
+							screenRelativeCursorPositionX = (int)((float)(Cursor.Position.X-frames[currentPointerFrame].X) / frames[currentPointerFrame].Width * frames[frameNumber].Width );
+							screenRelativeCursorPositionY = (int)((float)(Cursor.Position.Y-frames[currentPointerFrame].Y) / frames[currentPointerFrame].Height * frames[frameNumber].Height );
 							newDestinationX = frames[frameNumber].X + screenRelativeCursorPositionX;
 							newDestinationY = frames[frameNumber].Y + screenRelativeCursorPositionY;
 							Cursor.Position = new Point(newDestinationX, newDestinationY);
