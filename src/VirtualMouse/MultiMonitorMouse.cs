@@ -1354,8 +1354,7 @@ namespace MultiMonitorMouse
 				sr.Close();
 
 				// Read Startup Mode
-                bool isInStartup = GetStartupMode();
-				this.checkBoxWinStartup.Checked = isInStartup;
+				this.checkBoxWinStartup.Checked = GetStartupMode();
 				this.checkBoxWinStartup.Update();
 
 				UpdateGUIComponents();
@@ -1456,8 +1455,7 @@ namespace MultiMonitorMouse
 			if (on)
 			{
 				RegistryKey rKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run\\", true);
-				string path = Application.ExecutablePath;
-				rKey.SetValue("MultiMonitorMouse", path);
+				rKey.SetValue("MultiMonitorMouse", Application.ExecutablePath);
 				rKey.Close();
 
 			}
